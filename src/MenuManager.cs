@@ -22,6 +22,7 @@ public class MenuManager : MonoBehaviour {
 	SettingsManager settingsMngr;
 	void Start () {
 		settingsMngr = GameObject.Find("SettingPanel").GetComponent<SettingsManager>();
+		checkReward();
 	}
 	void Update() {
 		// Moves 1 unit per frame while the right arrow is held, stopping at x = 47. The left limit

@@ -18,7 +18,7 @@ public class SwitchSceneCS : MonoBehaviour {
         SceneManager.LoadScene(SceneManager.GetActiveScene().name);
     }
 
-    void LoadLevel(string str)
+    public void LoadLevel(string str)
     {
         settingMngr.BtnClickSnd();
         // Stored because Invoke cannot pass arguments to LoadScene.
