@@ -1,6 +1,7 @@
 // Stand-in for the ad services (not their code): Google Mobile Ads' rewarded video and the
-// mediation handler that the game asks for ads. No ad network is reached: a request loads an ad at
-// once, and showing a loaded ad plays it to its end (rewarded, then closed).
+// mediation handler that the game asks for ads. No ad network is reached: a request is answered after
+// the caller returns, in the frame's Invoke step as a network answers later (loaded, or failed when
+// noFill is set), and showing a loaded ad plays it to its end (rewarded, then closed).
 using System;
 using UnityEngine;
 
@@ -28,6 +29,8 @@ namespace GoogleMobileAds.Api
             OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
 
+        internal void Fail() => OnAdFailedToLoad?.Invoke(this, EventArgs.Empty);
+
         internal void Show()
         {
             if (!loaded) return;
@@ -42,13 +45,21 @@ public class CG_MediationHandler : MonoBehaviour
 {
     public static CG_MediationHandler Instance;
     public GoogleMobileAds.Api.RewardBasedVideoAd rewardBasedVideo = new GoogleMobileAds.Api.RewardBasedVideoAd();
+    /// <summary>Stand-in only: the network has no ad to give, so requests fail.</summary>
+    public bool noFill;
 
     void Awake()
     {
         Instance = this;
     }
 
-    public void RequestRewardBasedVideo() => rewardBasedVideo.Load();
+    public void RequestRewardBasedVideo() => Invoke(nameof(Answer), 0);
+
+    void Answer()
+    {
+        if (noFill) rewardBasedVideo.Fail();
+        else rewardBasedVideo.Load();
+    }
 
     public void ShowRewardBasedVideo() => rewardBasedVideo.Show();
 }
