@@ -366,7 +366,8 @@ public class CleanControl : MonoBehaviour
     /// </summary>
     void ProgressEndCheck()
     {
-        if (scaleVal >= .98f)
+        // Once rub is cleared, later pieces and drags can't finish the step again.
+        if (scaleVal >= .98f && rub[curID])
         {
             if (curID == 0)
                 showerMode++;

@@ -289,9 +289,8 @@ public class CleaningManager : MonoBehaviour
             {
                 tempArr2[i] = int.Parse(cleaningOrder[i].ToString());
             }
-            // rub is indexed by tool id but sized by the order length, so every id in
-            // cleaningOrder must be below that length.
-            rub = new bool[tempArr2.Length];
+            // rub is indexed by tool id, so it is sized to CleanObjects.
+            rub = new bool[CleanObjects.Length];
             curID = tempArr2[curBtn];
         }
 
@@ -531,8 +530,8 @@ public class CleaningManager : MonoBehaviour
     void ProgressEndCheck()
     {
         // At 98% the step counts as finished, so float steps of 0.005 that stop just short of full
-        // still complete.
-        if (scaleVal >= .98f)
+        // still complete. Once rub is cleared, the rest of the drag loop can't finish the step again.
+        if (scaleVal >= .98f && rub[curID])
         {
             if (curID == 0)
                 showerMode++;
