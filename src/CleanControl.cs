@@ -366,8 +366,7 @@ public class CleanControl : MonoBehaviour
     /// </summary>
     void ProgressEndCheck()
     {
-        // Once rub is cleared, later pieces and drags can't finish the step again.
-        if (scaleVal >= .98f && rub[curID])
+        if (scaleVal >= .98f)
         {
             if (curID == 0)
                 showerMode++;

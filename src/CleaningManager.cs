@@ -530,8 +530,8 @@ public class CleaningManager : MonoBehaviour
     void ProgressEndCheck()
     {
         // At 98% the step counts as finished, so float steps of 0.005 that stop just short of full
-        // still complete. Once rub is cleared, the rest of the drag loop can't finish the step again.
-        if (scaleVal >= .98f && rub[curID])
+        // still complete.
+        if (scaleVal >= .98f)
         {
             if (curID == 0)
                 showerMode++;

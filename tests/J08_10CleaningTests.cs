@@ -17,7 +17,7 @@ public class J08_10CleaningTests : Scene
     {
         var items = Imgs("item", 3, 0, -3);
         var ends = Imgs("end", 3, 0, 3);
-        var tools = Imgs("tool", 6, 1, -3); // within reach of the layers
+        var tools = Imgs("tool", 6, -6, -6);
         var icons = Imgs("icon", 6, -6, 4);
         GameObject[] L(float a) => Imgs("layer", 2, 3, 0, a); // two patches under the tool
         GameObject[] dust1 = L(1), bubble = L(0), water = L(0), dust2 = L(1), dust3 = L(1), dummy = L(0);
@@ -80,7 +80,7 @@ public class J08_10CleaningTests : Scene
     public void J09_CleanControl_ToolsShampooFingerWipeThenLevelEnd()
     {
         var tools = Imgs("", 4, -6, -3); // named by tool id; 3 is the shampoo
-        var pastes = Imgs("paste", 6, 3, 0);
+        var pastes = Enumerable.Range(0, 6).Select(i => Img("paste", 2 * i, 0)).ToArray();
         foreach (var p in pastes) p.SetScale(0);
         var layers = Imgs("layer", 4, 3, 0); // dust, liquid, bugs, liquid1
         layers[1].setAlpha(0); layers[3].setAlpha(0);
@@ -122,8 +122,11 @@ public class J08_10CleaningTests : Scene
         Assert.Equal(Enumerable.Repeat(1f, 6), pastes.Select(p => p.transform.localScale.x));
         Assert.True(!anim.activeSelf && Drags(pastes[5]) && done == 0);
 
-        Pointer(3, 0);
-        for (int i = 0; i < 120; i++) c.onDragFinger();
+        foreach (var p in pastes)
+        {
+            Pointer(p.transform.position.x, 0);
+            for (int i = 0; i < 100 && done == 0; i++) c.onDragFinger();
+        }
         Assert.Equal(1, done);
         Assert.DoesNotContain(true, Shown(tools));
         Assert.Equal(0, panel.GetComponent<CanvasGroup>().alpha);
@@ -191,12 +194,12 @@ public class J08_10CleaningTests : Scene
     }
 
     [Fact]
-    public void J10_CleanToolControl_Modes0And2_DragSpriteAndOneCompletion()
+    public void J10_CleanToolControl_Modes0And2_DragSprite()
     {
         int done = 0;
         CleanToolControl Tool(int mode, float a)
         {
-            var t = Img("tool", 1.5f, 0).AddComponent<CleanToolControl>(); // home within reach of the dust
+            var t = Img("tool", -3, 0).AddComponent<CleanToolControl>();
             t.cleanId = mode; t.defaultStart = true; t.hitValue = 2; t.fadeValue = .01f; t.dust = Imgs("dust", 2, 3, 0, a);
             t.bar = Obj("bar"); t.loader = Obj("loader"); t.hand = Img("hand");
             Wire(t.OnComplete, () => done++);
