@@ -1,6 +1,7 @@
 // Stand-in for the ad services (not their code): Google Mobile Ads' rewarded video and the
-// mediation handler that the game asks for ads. No ad network is reached: a request loads an ad at
-// once, and showing a loaded ad plays it to its end (rewarded, then closed).
+// mediation handler that the game asks for ads. No ad network is reached: a request loads an ad on
+// the next frame (a network load never answers within the call), and showing a loaded ad plays it
+// to its end (rewarded, then closed).
 using System;
 using UnityEngine;
 
@@ -48,7 +49,9 @@ public class CG_MediationHandler : MonoBehaviour
         Instance = this;
     }
 
-    public void RequestRewardBasedVideo() => rewardBasedVideo.Load();
+    public void RequestRewardBasedVideo() => Invoke("LoadVideo", 0);
+
+    void LoadVideo() => rewardBasedVideo.Load();
 
     public void ShowRewardBasedVideo() => rewardBasedVideo.Show();
 }
