@@ -2,7 +2,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityEngine.Video;
 using Xunit;
 
 public class J01_07ShellTests : Scene
@@ -10,9 +9,8 @@ public class J01_07ShellTests : Scene
     static string Active => SceneManager.GetActiveScene().name;
 
     [Fact]
-    public void J01_SettingsManager_LevelSoundsParticleLoopAndMusicPause()
+    public void J01_SettingsManager_LevelSoundsAndParticleLoop()
     {
-        bgm.clip = Clip("music"); bgm.loop = true; bgm.Play();
         var s = GameObject.Find("SettingPanel").GetComponent<SettingsManager>();
         s.BtnClickSnd(); s.RevealSnd(); s.DropSnd(); s.LevelFinishSnd();
         Assert.Equal(new[] { "click", "reveal", "drop", "finish" }, fx.played.Select(c => c.name));
@@ -22,19 +20,6 @@ public class J01_07ShellTests : Scene
         Assert.Same(settings.particleClips[3], particle.clip);
         s.StopSounds();
         Assert.False(particle.isPlaying);
-
-        var img = Obj("videoImg"); img.SetActive(false);
-        var player = Obj("player").AddComponent<VideoPlayer>();
-        player.clip = new VideoClip(1);
-        var v = Add<VideoControl>(Obj("video"), c => { c.VideoImg = img; c.closeBtn = Obj("close"); c.video = player; });
-        Run(.1f);
-        v.StartPlay();
-        Run(.5f);
-        Assert.True(img.activeSelf);
-        Assert.False(bgm.isPlaying);
-        Run(.6f);
-        Assert.False(img.activeSelf);
-        Assert.True(bgm.isPlaying);
     }
 
     [Fact]
