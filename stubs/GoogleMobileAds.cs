@@ -9,8 +9,6 @@ namespace GoogleMobileAds.Api
 {
     public class Reward : EventArgs
     {
-        public string Type = "";
-        public double Amount;
     }
 
     public class RewardBasedVideoAd
@@ -35,7 +33,7 @@ namespace GoogleMobileAds.Api
         {
             if (!loaded) return;
             loaded = false;
-            OnAdRewarded?.Invoke(this, new Reward { Type = "coins", Amount = 1 });
+            OnAdRewarded?.Invoke(this, new Reward());
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }

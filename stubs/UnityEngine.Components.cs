@@ -15,12 +15,10 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
         public Bounds bounds { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
-            new Sprite { texture = texture, rect = rect, bounds = new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0)) };
+            new Sprite { bounds = new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0)) };
     }
 
     public class CanvasGroup : Behaviour
@@ -136,14 +134,14 @@ namespace UnityEngine.Video
     public class VideoPlayer : Behaviour
     {
         public VideoClip clip;
-        public bool isPrepared { get; private set; }
         bool playing;
         double startedAt;
 
         /// <summary>True from Play until Stop, or until the clip has played for its length.</summary>
         public bool isPlaying => playing && clip != null && Engine.now - startedAt < clip.length;
-        public void Prepare() { isPrepared = true; }
-        public void Play() { isPrepared = true; playing = true; startedAt = Engine.now; }
+        /// <summary>Nothing to load in the stand-in: a clip is ready at once.</summary>
+        public void Prepare() { }
+        public void Play() { playing = true; startedAt = Engine.now; }
         public void Stop() { playing = false; }
     }
 }

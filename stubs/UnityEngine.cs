@@ -338,7 +338,6 @@ namespace UnityEngine
                 }
             }
         }
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -537,7 +536,6 @@ namespace UnityEngine
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Floor(float f) => (float)Math.Floor(f);
         public static float Clamp01(float f) => f < 0 ? 0 : f > 1 ? 1 : f;
-        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
