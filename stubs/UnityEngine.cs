@@ -66,17 +66,15 @@ namespace UnityEngine
             if (!methods.TryGetValue(key, out var m))
                 methods[key] = m = Find(b.GetType(), name);
             if (m == null) return false;
+            var ps = m.GetParameters();
+            object[] args = ps.Length == 0 ? null : new[] { withArg && arg != null ? Convert(arg, ps[0].ParameterType) : (ps[0].HasDefaultValue ? ps[0].DefaultValue : null) };
+            try
             {
-                var ps = m.GetParameters();
-                object[] args = ps.Length == 0 ? null : new[] { withArg && arg != null ? Convert(arg, ps[0].ParameterType) : (ps[0].HasDefaultValue ? ps[0].DefaultValue : null) };
-                try
-                {
-                    var r = m.Invoke(b, args);
-                    if (r is IEnumerator e) b.StartCoroutine(e);
-                }
-                catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
-                return true;
+                var r = m.Invoke(b, args);
+                if (r is IEnumerator e) b.StartCoroutine(e);
             }
+            catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
+            return true;
         }
 
         static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
