@@ -49,7 +49,7 @@ namespace UnityEngine
         /// <summary>Empties the scene, the clock and the saved prefs, for a new start.</summary>
         public static void Reset()
         {
-            foreach (var go in objects.Where(o => o.transform.parent == null).ToList()) Object.DestroyImmediate(go);
+            foreach (var go in objects.Where(o => o.transform.parent == null).ToList()) Object.Destroy(go);
             objects.Clear(); invokes.Clear(); coroutines.Clear(); Errors.Clear();
             now = 0; frame = 0; sceneName = "Main";
             Input.mousePosition = Vector3.zero;
@@ -106,7 +106,7 @@ namespace UnityEngine
                 foreach (var b in o.components.OfType<MonoBehaviour>().ToList())
                 {
                     if (o.activeInHierarchy) b.Activate();
-                    else if (b.enabled) { b.StopAllCoroutines(); Call(b, "OnDisable"); }
+                    else if (b.enabled) b.Deactivate();
                 }
             }
         }
@@ -191,13 +191,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            if (obj == null) return;
-            DestroyImmediate(obj);
-        }
-
-        internal static void DestroyImmediate(Object obj)
-        {
-            if (obj is GameObject go)
+            if (obj is GameObject go && go != null)
             {
                 foreach (var o in go.Tree().Reverse().ToList())
                 {
@@ -205,8 +199,7 @@ namespace UnityEngine
                     {
                         if (o.activeInHierarchy && b.enabled && b.awoken) Engine.Call(b, "OnDisable");
                         if (b.awoken) Engine.Call(b, "OnDestroy");
-                        b.StopAllCoroutines();
-                        Engine.invokes.RemoveAll(i => i.owner == b);
+                        b.Forget();
                     }
                     foreach (var c in o.components) c.destroyed = true;
                     o.destroyed = true;
@@ -214,11 +207,11 @@ namespace UnityEngine
                 }
                 go.transform.Detach();
             }
-            else if (obj is Component c)
+            else if (obj is Component c && c != null)
             {
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
-                if (c is MonoBehaviour b) { b.StopAllCoroutines(); Engine.invokes.RemoveAll(i => i.owner == b); }
+                if (c is MonoBehaviour b) b.Forget();
             }
         }
 
@@ -332,7 +325,7 @@ namespace UnityEngine
                 if (this is MonoBehaviour b && gameObject.activeInHierarchy)
                 {
                     if (value) b.Activate();
-                    else { b.StopAllCoroutines(); Engine.Call(b, "OnDisable"); }
+                    else b.Deactivate();
                 }
             }
         }
@@ -347,6 +340,19 @@ namespace UnityEngine
         {
             if (!awoken) { awoken = true; Engine.Call(this, "Awake"); }
             if (enabled && !destroyed && gameObject.activeInHierarchy) Engine.Call(this, "OnEnable");
+        }
+
+        internal void Deactivate()
+        {
+            StopAllCoroutines();
+            Engine.Call(this, "OnDisable");
+        }
+
+        /// <summary>Drops its coroutines and pending invokes, once it is destroyed.</summary>
+        internal void Forget()
+        {
+            StopAllCoroutines();
+            Engine.invokes.RemoveAll(i => i.owner == this);
         }
 
         public static void print(object message) => Debug.Log(message);
@@ -567,7 +573,7 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string sceneName)
         {
             foreach (var go in Engine.objects.Where(o => o.transform.parent == null && !o.kept).ToList())
-                Object.DestroyImmediate(go);
+                Object.Destroy(go);
             Engine.sceneName = sceneName;
         }
 
