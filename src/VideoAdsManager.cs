@@ -23,7 +23,6 @@ public class VideoAdsManager : MonoBehaviour
 
     void OnEnable()
     {
-        CG_MediationHandler.Instance.RequestRewardBasedVideo();
         if (CG_MediationHandler.Instance != null)
         {
             CG_MediationHandler.Instance.RequestRewardBasedVideo();

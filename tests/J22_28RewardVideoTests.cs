@@ -112,9 +112,7 @@ public class J22_28RewardVideoTests : Scene
             Wire(v.OnComplete, () => log += "C");
             Wire(v.OnNotReady, () => log += "N");
         });
-        // Without a handler, OnEnable's first call throws (logged); a show reports not ready.
-        Assert.IsType<NullReferenceException>(Engine.Errors.Single());
-        Engine.Errors.Clear();
+        // Without a handler, enabling logs no error (Dispose checks) and a show reports not ready.
         a.ShowRewardedAd();
         Assert.Equal("N", log);
         Assert.False(a.IsAvailable());
@@ -124,7 +122,7 @@ public class J22_28RewardVideoTests : Scene
         go.SetActive(true);
         log = "";
         Engine.Frame();
-        Assert.Matches("^A+$", log);
+        Assert.Equal("A", log); // one enable asks for one ad
         Assert.True(a.IsAvailable());
 
         log = "";
@@ -138,7 +136,7 @@ public class J22_28RewardVideoTests : Scene
         go.SetActive(true);
         log = "";
         Engine.Frame();
-        Assert.Matches("^N+$", log);
+        Assert.Equal("NN", log); // one failed load, heard by both failure handlers
         h.noFill = false;
         h.RequestRewardBasedVideo();
         Engine.Frame();
