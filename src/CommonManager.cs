@@ -158,6 +158,7 @@ public class CommonManager : MonoBehaviour
     //----------Method to Set Sprite to UI Image and to handle button resizig---------
     public static GameObject SetSpriteG(GameObject obj, Sprite spr, GameObject _panel3, GameObject _resize,GameObject[] _Btns)
     {
+        panel3 = _panel3; resize = _resize; Btns = _Btns;
         float t_width = 0f, t_height = 0f;
         obj.GetComponent<Image>().sprite = spr;
         t_width = spr.bounds.size.x * 130f;

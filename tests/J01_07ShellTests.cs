@@ -184,28 +184,36 @@ public class J01_07ShellTests : Scene
     }
 
     [Fact]
-    public void J07_CommonManager_CheckHeightShrinksAndCentresButtons()
+    public void J07_CommonManager_PanelButtonsFitTheGroupOnShowAndAreCentred()
     {
-        var panel = Obj("panel3");
-        ((RectTransform)panel.transform).sizeDelta = new Vector2(200, 396);
-        var parent = Obj("props", 0, 50, panel);
-        var btns = Enumerable.Range(0, 4).Select(i => Img("b" + i, 0, 0, parent)).ToArray();
-        foreach (var b in btns)
-            CommonManager.SetSpriteG(b, Spr(260, 195), panel, parent, btns);
-        Assert.Equal(new Vector2(130, 97), btns[3].GetComponent<RectTransform>().sizeDelta);
-        CommonManager.parentStartY = parent.transform.localPosition.y;
-        CommonManager.Btns = btns;
-        CommonManager.panel3 = panel;
-        CommonManager.resize = parent;
-        CommonManager.checkHeight();
-
-        var size = new Vector2(109, 76);
-        Assert.All(btns, b => Assert.Equal(size, b.GetComponent<RectTransform>().sizeDelta));
-        Assert.Equal(3f, CommonManager.btnSpace);
-        Assert.Equal(new[] { -38f, -117f, -196f, -275f }, btns.Select(b => b.transform.localPosition.y));
-        Assert.Equal(47f, parent.transform.localPosition.y);
-
-        CommonManager.checkHeight();
-        Assert.Equal(size, btns[3].GetComponent<RectTransform>().sizeDelta);
+        var panel3 = Obj("panel3");
+        panel3.AddComponent<Animator>();
+        ((RectTransform)panel3.transform).sizeDelta = new Vector2(200, 500);
+        var props = Obj("props", 0, 50, panel3);
+        var slots = Enumerable.Range(0, 4).Select(i => Img("s" + i, 0, 0, props)).ToArray();
+        foreach (var g in slots) g.AddComponent<ObjManager>().btn = g;
+        var m = Add<DressupManager>(Obj("dressup"), d =>
+        {
+            d.panel2 = Obj("panel2"); d.panel2S = Obj("panel2S"); d.panel3 = panel3; d.panel3S = Obj("panel3S");
+            d.p3BtnUp = Obj("up"); d.p3BtnDown = Obj("down"); d.rewardBtnsParent = Obj("rewards");
+            d.Panel3PropsParent = props; d.panel3Content = (RectTransform)Obj("content").transform;
+            d.modelParts = new[] { Img("part") }; d.defaultStart = true; d.AutoButtonPosition = true;
+            d.p3Groups = new[] { "43" }; d.propsGaps = new float[1]; d.panel3PropsCount = 7;
+            d.panel3PropsSpr = Enumerable.Range(0, 7).Select(_ => Spr(130, 130)).ToArray();
+        });
+        Run(.1f);
+        // Four 130-high buttons don't fit in 500 - 77 with 3 per gap: they shrink to 102. Three do fit.
+        void Check(int n, float h)
+        {
+            var shown = slots.Take(n).ToArray();
+            Assert.All(shown, b => Assert.Equal(new Vector2(h, h), b.GetComponent<RectTransform>().sizeDelta));
+            float top = 50 - props.transform.localPosition.y;
+            float bottom = 500 - 77 - top - (h / 2 - shown[n - 1].transform.localPosition.y);
+            Assert.Equal(top, bottom, 3);
+        }
+        m.ShowPanel3Props(0);
+        Check(4, 102);
+        m.ShowPanel3Props(-1);
+        Check(3, 130);
     }
 }
