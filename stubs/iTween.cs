@@ -35,6 +35,7 @@ public class iTween : MonoBehaviour
     public static void ValueTo(GameObject target, Hashtable args)
     {
         var t = Launch(target, "value", new Vector3((float)args["to"], 0, 0), args);
+        if (t == null) return;
         t.from = new Vector3((float)args["from"], 0, 0);
         t.begun = true;
     }
@@ -47,13 +48,17 @@ public class iTween : MonoBehaviour
 
     static iTween Launch(GameObject target, string type, Vector3 to, Hashtable args)
     {
-        // As iTween does, a new tween stops the running one of the same kind on the object.
-        foreach (var old in target.GetComponents<iTween>().Where(t => t.type == type)) Destroy(old);
+        float time = args.ContainsKey("time") ? (float)args["time"] : 1f;
+        var running = target.GetComponents<iTween>().Where(t => t.type == type).ToList();
+        // The same tween asked for again while it runs (a drag asks every frame) runs on; any
+        // other stops the running one of the same kind on the object.
+        if (running.Any(t => t.to == to && t.time == time)) return null;
+        foreach (var old in running) Destroy(old);
         var tween = target.AddComponent<iTween>();
         tween.type = type;
         tween.to = to;
         tween.args = args;
-        tween.time = args.ContainsKey("time") ? (float)args["time"] : 1f;
+        tween.time = time;
         tween.ease = args.ContainsKey("easetype") ? (EaseType)args["easetype"] : EaseType.linear;
         tween.loop = args.ContainsKey("looptype") ? (LoopType)args["looptype"] : LoopType.none;
         return tween;

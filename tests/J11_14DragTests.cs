@@ -69,6 +69,7 @@ public class J11_14DragTests : Scene
     {
         var objs = Imgs("item", 2, -4, 0);
         var ends = Set("end", 2, 0, 0);
+        ends[0].SetColor(new Color(.5f, .5f, .5f, .5f));
         int done = 0;
         var m = Add<DragAndDropManager>(Obj("DnD"), d =>
         {
@@ -118,10 +119,12 @@ public class J11_14DragTests : Scene
         Assert.Equal("0 / 3", txt.text);
 
         float Z() => lid.transform.eulerAngles.z;
+        // A held item calls onDragItems every frame; the lid gets there all the same.
+        void Hold(float x, float y) { Pointer(x, y); for (int f = 0; f < 66; f++) { m.onDragItems(); Engine.Frame(); } }
         m.beginDragItems(it[2]);
-        Pointer(4, -1); m.onDragItems(); Run(1.1f);
+        Hold(4, -1);
         Assert.Equal(-40f, Z(), 3);
-        Pointer(0, -3); m.onDragItems(); Run(1.1f);
+        Hold(0, -3);
         Assert.Equal(0f, Z(), 3);
         Pointer(4, -1); m.onDragItems(); m.EndDragItems(); Run(1.1f);
         Assert.Equal(-40f, Z(), 3);
