@@ -366,7 +366,7 @@ public class CleanControl : MonoBehaviour
     /// </summary>
     void ProgressEndCheck()
     {
-        if (scaleVal >= .98f)
+        if (scaleVal >= .98f && rub[curID])
         {
             if (curID == 0)
                 showerMode++;

@@ -322,14 +322,14 @@ public class CleanToolControl : MonoBehaviour
     void ProgressEndCheck()
     {
         // Completion fires at 0.98, so the last 2% of progress never has to be cleared.
-        if (scaleVal >= 0.98f)
+        if (scaleVal >= 0.98f && isCleanStart)
         {
             if (cleanId == 0)
             { showerMode++; }
             if (cleanId == 1 && dust.Length > 0)
                 dust.setAlpha(0f);
-            // isCleanStart is cleared first so that all later drag calls do nothing. scaleVal goes
-            // back to 0, which also stops the rest of the current drag loop from completing again.
+            // isCleanStart is cleared first so that the rest of this drag loop and all later drag
+            // calls do not complete the step again.
             isCleanStart = false;
             curStep++;
             scaleVal = 0f;

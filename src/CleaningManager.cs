@@ -531,7 +531,7 @@ public class CleaningManager : MonoBehaviour
     {
         // At 98% the step counts as finished, so float steps of 0.005 that stop just short of full
         // still complete.
-        if (scaleVal >= .98f)
+        if (scaleVal >= .98f && rub[curID])
         {
             if (curID == 0)
                 showerMode++;

@@ -17,7 +17,7 @@ public class J08_10CleaningTests : Scene
     {
         var items = Imgs("item", 3, 0, -3);
         var ends = Imgs("end", 3, 0, 3);
-        var tools = Imgs("tool", 6, -6, -6);
+        var tools = Imgs("tool", 6, 3, -4); // a finished tool rests within reach of what is left
         var icons = Imgs("icon", 6, -6, 4);
         GameObject[] L(float a) => Imgs("layer", 2, 3, 0, a); // two patches under the tool
         GameObject[] dust1 = L(1), bubble = L(0), water = L(0), dust2 = L(1), dust3 = L(1), dummy = L(0);
@@ -127,6 +127,7 @@ public class J08_10CleaningTests : Scene
             Pointer(p.transform.position.x, 0);
             for (int i = 0; i < 100 && done == 0; i++) c.onDragFinger();
         }
+        for (int i = 0; i < 20; i++) c.onDragFinger(); // the finger goes on moving after the wipe
         Assert.Equal(1, done);
         Assert.DoesNotContain(true, Shown(tools));
         Assert.Equal(0, panel.GetComponent<CanvasGroup>().alpha);
@@ -207,6 +208,7 @@ public class J08_10CleaningTests : Scene
         }
         var t0 = Tool(0, 0);
         t0.dragSpr = Spr(50, 80); t0.cleanParticle = Ps(1)[0]; t0.soundIndex = 3;
+        t0.transform.position = new Vector3(3, -1.5f, 0); // rests within reach of the patches
         var t2 = Tool(2, 1);
         t2.bubble = Imgs("bubble", 2, 3, 0, 0); t2.past = Imgs("past", 2, 3, 0);
         Run(.1f);
