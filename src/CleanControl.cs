@@ -142,7 +142,7 @@ public class CleanControl : MonoBehaviour
             {
                 if (curID == 0)
                 {
-                    for (int i = 0; i < dust.Length; i++)
+                    for (int i = 0; i < dust.Length && rub[curID]; i++)
                     {
                         if (dust[i].getAlpha() > 0)
                         {
@@ -151,7 +151,7 @@ public class CleanControl : MonoBehaviour
                             {
                                 // Bursts are emitted only when this type is not set to keep its
                                 // particle running.
-                                if (cleanParticles[curID] != null && !isParticleOnTypes[curID])
+                                if (cleanParticles.Length > 0 && cleanParticles[curID] != null && !isParticleOnTypes[curID])
                                     cleanParticles[curID].Emit(3);
 
                                 // Each frame in contact removes 0.01, so one piece needs about 100
@@ -171,14 +171,14 @@ public class CleanControl : MonoBehaviour
 
                 if (curID == 1)
                 {
-                    for (int i = 0; i < liquid.Length; i++)
+                    for (int i = 0; i < liquid.Length && rub[curID]; i++)
                     {
                         if (liquid[i].getAlpha() < 1)
                         {
                             dist = curObjHit.getDistance(liquid[i]);
                             if (dist < 2)
                             {
-                                if (cleanParticles[curID] != null && !isParticleOnTypes[curID])
+                                if (cleanParticles.Length > 0 && cleanParticles[curID] != null && !isParticleOnTypes[curID])
                                     cleanParticles[curID].Emit(3);
 
                                 liquid[i].setAlpha(liquid[i].getAlpha() + .01f);
@@ -194,14 +194,14 @@ public class CleanControl : MonoBehaviour
 
                 if (curID == 2)
                 {
-                    for (int i = 0; i < liquid.Length; i++)
+                    for (int i = 0; i < liquid.Length && rub[curID]; i++)
                     {
                         if (liquid[i].getAlpha() > 0)
                         {
                             dist = curObjHit.getDistance(liquid[i]);
                             if (dist < 2)
                             {
-                                if (cleanParticles[curID] != null && !isParticleOnTypes[curID])
+                                if (cleanParticles.Length > 0 && cleanParticles[curID] != null && !isParticleOnTypes[curID])
                                     cleanParticles[curID].Emit(3);
 
                                 liquid[i].setAlpha(liquid[i].getAlpha() - .01f);
@@ -231,7 +231,7 @@ public class CleanControl : MonoBehaviour
     public void onDragFinger()
     {
         runObj.getMousePosition();
-        for (int i = 0; i < shampPastes.Length; i++)
+        for (int i = 0; i < shampPastes.Length && rub[curID]; i++)
         {
             if (shampPastes[i].getAlpha() > 0)
             {
@@ -360,9 +360,9 @@ public class CleanControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Called once per visible piece on every drag frame, whether or not that frame touched it. A
-    /// bar at 98% or more counts as full, so float sums that stop just short of 1 still finish the
-    /// step. For example, three pieces at 1/3 each add up to about 0.99999.
+    /// Called once per visible piece on every drag frame until the step ends, whether or not that
+    /// frame touched it. A bar at 98% or more counts as full, so float sums that stop just short of
+    /// 1 still finish the step. For example, three pieces at 1/3 each add up to about 0.99999.
     /// </summary>
     void ProgressEndCheck()
     {

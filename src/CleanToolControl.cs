@@ -114,7 +114,7 @@ public class CleanToolControl : MonoBehaviour
             var mousePosition = curObj.getMousePosition();
             if (cleanId == 0)
             {
-                for (int i = 0; i < dust.Length; i++)
+                for (int i = 0; i < dust.Length && isCleanStart; i++)
                 {
                     // In mode 0, layers still below full alpha keep growing, and the bar fills in
                     // proportion to the summed alpha.
@@ -137,7 +137,7 @@ public class CleanToolControl : MonoBehaviour
             }
             if (cleanId == 1)
             {
-                for (int i = 0; i < dust.Length; i++)
+                for (int i = 0; i < dust.Length && isCleanStart; i++)
                 {
                     if (dust[i].getAlpha() > 0f)
                     {
@@ -165,14 +165,14 @@ public class CleanToolControl : MonoBehaviour
             }
             if (cleanId == 2 || cleanId == 3)
             {
-                for (int i = 0; i < dust.Length; i++)
+                for (int i = 0; i < dust.Length && isCleanStart; i++)
                 {
                     if (dust[i].getAlpha() > 0f)
                     {
                         dist = curHitObj.getDistance(dust[i]);
                         if (dist < hitValue)
                         {
-                            if (cleanParticle != null && cleanId == 0)
+                            if (cleanParticle != null && !isParticleOnType)
                                 cleanParticle.Emit(2);
 
                             dust[i].setAlpha(dust[i].getAlpha() - fadeValue);
@@ -202,7 +202,7 @@ public class CleanToolControl : MonoBehaviour
         if (isCleanStart)
         {
             runObj.getMousePosition();
-            for (int i = 0; i < shampPastes.Length; i++)
+            for (int i = 0; i < shampPastes.Length && isCleanStart; i++)
             {
                 if (shampPastes[i].getAlpha() > 0)
                 {
@@ -328,8 +328,8 @@ public class CleanToolControl : MonoBehaviour
             { showerMode++; }
             if (cleanId == 1 && dust.Length > 0)
                 dust.setAlpha(0f);
-            // isCleanStart is cleared first so that the rest of this drag loop and all later drag
-            // calls do not complete the step again.
+            // isCleanStart is cleared first, which ends this drag loop and keeps later drag calls
+            // from completing the step again.
             isCleanStart = false;
             curStep++;
             scaleVal = 0f;

@@ -227,7 +227,7 @@ public class CleaningManager : MonoBehaviour
                         ErrorThrow("Drag End Item Not Set");
                     }
                     dragCount++;
-                    dragCountText.text = dragCount + "/15";
+                    dragCountText.text = dragCount + "/" + DragObjects.Length;
                     settingMngr.RevealSnd();
                     break;
                 }
@@ -394,16 +394,16 @@ public class CleaningManager : MonoBehaviour
             curObj.getMousePosition();
             if (curID == 0)
             {
-                for (int i = 0; i < dust1.Length; i++)
+                for (int i = 0; i < dust1.Length && rub[curID]; i++)
                 {
                     if (dust1[i].getAlpha() > 0)
                     {
                         dist = curCleanHit.getDistance(dust1[i]);
                         if (dist < 4.5f)
                         {
-                            // CleanParticle must be set for tools 0, 1, 4 and 5, because Emit is
-                            // called without a null check. Tools 2 and 3 emit nothing.
-                            CleanParticle[curID].Emit(2);
+                            // Tools 2 and 3 emit nothing.
+                            if (CleanParticle.Length > 0 && CleanParticle[curID] != null)
+                                CleanParticle[curID].Emit(2);
                             dust1[i].setAlpha(dust1[i].getAlpha() - .005f);
                             scaleVal = dust1.getAlpha() / dust1.Length;
                             scaleVal = 1 - scaleVal;
@@ -416,14 +416,15 @@ public class CleaningManager : MonoBehaviour
 
             if (curID == 1)
             {
-                for (int i = 0; i < bubble.Length; i++)
+                for (int i = 0; i < bubble.Length && rub[curID]; i++)
                 {
                     if (bubble[i].getAlpha() < 1)
                     {
                         dist = curCleanHit.getDistance(bubble[i]);
                         if (dist < 4.5)
                         {
-                            CleanParticle[curID].Emit(2);
+                            if (CleanParticle.Length > 0 && CleanParticle[curID] != null)
+                                CleanParticle[curID].Emit(2);
                             bubble[i].setAlpha(bubble[i].getAlpha() + .005f);
                             scaleVal = bubble.getAlpha() / bubble.Length;
                             bar.transform.localScale = new Vector3(scaleVal, 1, 1);
@@ -435,7 +436,7 @@ public class CleaningManager : MonoBehaviour
 
             if (curID == 2)
             {
-                for (int i = 0; i < water.Length; i++)
+                for (int i = 0; i < water.Length && rub[curID]; i++)
                 {
                     if (water[i].getAlpha() < 1)
                     {
@@ -457,7 +458,7 @@ public class CleaningManager : MonoBehaviour
 
             if (curID == 3)
             {
-                for (int i = 0; i < water.Length; i++)
+                for (int i = 0; i < water.Length && rub[curID]; i++)
                 {
                     if (water[i].getAlpha() > 0)
                     {
@@ -476,7 +477,7 @@ public class CleaningManager : MonoBehaviour
 
             if (curID == 4)
             {
-                for (int i = 0; i < dust3.Length; i++)
+                for (int i = 0; i < dust3.Length && rub[curID]; i++)
                 {
                     if (dust3[i].getAlpha() > 0)
                     {
@@ -484,7 +485,8 @@ public class CleaningManager : MonoBehaviour
                         // The last dust layer uses a wider 7.5 radius than the other steps' 4.5.
                         if (dist < 7.5)
                         {
-                            CleanParticle[curID].Emit(2);
+                            if (CleanParticle.Length > 0 && CleanParticle[curID] != null)
+                                CleanParticle[curID].Emit(2);
                             dust3[i].setAlpha(dust3[i].getAlpha() - .005f);
                             scaleVal = dust3.getAlpha() / dust3.Length;
                             scaleVal = 1 - scaleVal;
@@ -497,14 +499,15 @@ public class CleaningManager : MonoBehaviour
 
             if (curID == 5)
             {
-                for (int i = 0; i < dummy.Length; i++)
+                for (int i = 0; i < dummy.Length && rub[curID]; i++)
                 {
                     if (dummy[i].getAlpha() < 1)
                     {
                         dist = curCleanHit.getDistance(dummy[i]);
                         if (dist < 4.5)
                         {
-                            CleanParticle[curID].Emit(2);
+                            if (CleanParticle.Length > 0 && CleanParticle[curID] != null)
+                                CleanParticle[curID].Emit(2);
                             dummy[i].setAlpha(dummy[i].getAlpha() + .005f);
                             scaleVal = dummy.getAlpha() / dummy.Length;
                             bar.transform.localScale = new Vector3(scaleVal, 1, 1);

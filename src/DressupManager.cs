@@ -199,6 +199,8 @@ public class DressupManager : MonoBehaviour
     public void PlayVideoAds()
     {
         popups[0].SetActive(false);
+        // The ad is used up; the next one is ready when VideoAdAvailable is called again.
+        isVideoAdAvailable = false;
 
         if (isRewardTestMode)
             VideoAdComplete();
@@ -286,7 +288,7 @@ public class DressupManager : MonoBehaviour
         {
             if (curP3GID == 0)
             {
-                p3BtnDown.SetActive(true);
+                p3BtnDown.SetActive(p3Groups[curPartID].Length > 1);
                 p3BtnUp.SetActive(false);
             }
             else if (curP3GID == p3Groups[curPartID].Length - 1)

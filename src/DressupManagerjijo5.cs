@@ -201,6 +201,8 @@ public class DressupManagerjijo5 : MonoBehaviour
     public void PlayVideoAds ()
     {
         popups [0].SetActive (false);
+        // The ad is used up; the next one is ready when VideoAdAvailable is called again.
+        isVideoAdAvailable = false;
         if (videoAdsMngr != null) {
             videoAdsMngr.ShowRewardedAd ();
         }
@@ -281,7 +283,7 @@ public class DressupManagerjijo5 : MonoBehaviour
         }
         else {
             if (curP3GID == 0) {
-                p3BtnDown.SetActive(true);
+                p3BtnDown.SetActive(p3Groups[curPartID].Length > 1);
                 p3BtnUp.SetActive(false);
             }
             else if (curP3GID == p3Groups[curPartID].Length - 1) {
@@ -662,7 +664,9 @@ public class DressupManagerjijo5 : MonoBehaviour
                 }
 
                 if (isSpriteSetMode) {
-					CommonManager.dress [curPartID] = modelParts [curPartID].GetComponent <Image> ().sprite;
+					// The sprite this drop applied: for roof, wall, door and window it is on the
+					// ModelPartsD overlay, and the base part keeps the old one.
+					CommonManager.dress [curPartID] = tester ? modelParts [curPartID].GetComponent <Image> ().sprite : modelPropsSpr [ID];
 				}
 				LevelDoneCheck ();
             }

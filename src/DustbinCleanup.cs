@@ -157,7 +157,7 @@ public class DustbinCleanup : MonoBehaviour {
 		}
 		if (TutorialMode) {
 			if (HandArrow != null) {
-				HandArrow.arrowhandAnim(DragObjects[handStartObj], DragHit[handStartObj], 1f);
+				HandArrow.arrowhandAnim(DragObjects[handStartObj], DragHit[int.Parse(DragObjects[handStartObj].name.Split('-')[1])], 1f);
 			}
 			else {
 				ErrorThrow("Hand Pointer Missing");

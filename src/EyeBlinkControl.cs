@@ -84,6 +84,8 @@ public class EyeBlinkControl : MonoBehaviour {
 		if(isScriptControl) {
 			myImg.enabled = false;
 			CancelInvoke("StartEyeBlink");
+			// The blink is a coroutine, which CancelInvoke does not stop.
+			StopAllCoroutines();
 		}
 	}
 }

@@ -92,7 +92,7 @@ public class FootBallCleanup: MonoBehaviour
 
     void OnComplete1(int n)
     {
-        HandAnim.arrowhandAnim(PropArr[n].gameObject,DustObj, 2f);
+        HandAnim.arrowhandAnim(PropArr[n].gameObject, n == 0 ? DustObj : GrassObj, 2f);
     }
 
     public void DustCleanDrag()
@@ -294,6 +294,8 @@ public class FootBallCleanup: MonoBehaviour
                     PropArr[3].SetActive(false);
                     PropArr[4].moveTo(DustBinEndpos, InnerPos, 1f, gameObject, "OnComplete2",4);
                     currObj.transform.GetChild(0).GetComponent<ParticleSystem>().gameObject.SetActive(false);
+                    // One clearing ends the stage, even with another patch still in reach.
+                    break;
                     }
                     else
                     {

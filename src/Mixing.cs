@@ -167,6 +167,10 @@ public class Mixing : MonoBehaviour {
 			}
 			startIndx = endIndx;
 			endIndx += ItemSeperator[setCount];
+			// In custom mode the next item waits for selectWhisk.
+			if (!isCustomMode) {
+				ShowNextItem();
+			}
 		}
 		else {
 			for (int i = startIndx; i < endIndx; i++) {

@@ -157,6 +157,8 @@ public class RewardManager : MonoBehaviour
         }
         else
         {
+            // The ad is used up; the next one is ready when a new video loads.
+            isAvailable = false;
             ShowRewardedAd();
         }
     }

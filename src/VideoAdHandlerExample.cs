@@ -15,13 +15,13 @@ public class VideoAdHandlerExample : MonoBehaviour
 
     public static void ShowRewardVideo(System.Action cb)
     {
-        // With no ad loaded, a new request is made and cb is dropped; the caller has to try again
-        // later.
+        // With no ad loaded, a new request is made (if the mediation handler exists) and cb is
+        // dropped; the caller has to try again later.
         if (IsRewardedVideoAvailable())
         {
             ShowRewardVideo(cb, null, null);
         }
-        else
+        else if (CG_MediationHandler.Instance != null)
         {
             CG_MediationHandler.Instance.RequestRewardBasedVideo();
         }
@@ -31,10 +31,14 @@ public class VideoAdHandlerExample : MonoBehaviour
     {
         callBack = onComplete;
         failedCallback = onFail;
-        // Handlers are added on each show and removed in OnVideoClosed, so they do not pile up
-        // across shows.
+        // Handlers are removed before they are added on each show, and again in OnVideoClosed, so
+        // they do not pile up across shows, even when a show finds no ad and nothing closes.
+        CG_MediationHandler.Instance.rewardBasedVideo.OnAdRewarded -= OnVideoCompleted;
+        CG_MediationHandler.Instance.rewardBasedVideo.OnAdClosed -= OnVideoClosed;
+        CG_MediationHandler.Instance.rewardBasedVideo.OnAdFailedToLoad -= OnVideoFailed;
         CG_MediationHandler.Instance.rewardBasedVideo.OnAdRewarded += OnVideoCompleted;
         CG_MediationHandler.Instance.rewardBasedVideo.OnAdClosed += OnVideoClosed;
+        CG_MediationHandler.Instance.rewardBasedVideo.OnAdFailedToLoad += OnVideoFailed;
 
         CG_MediationHandler.Instance.ShowRewardBasedVideo();
 
@@ -48,6 +52,7 @@ public class VideoAdHandlerExample : MonoBehaviour
     {
         CG_MediationHandler.Instance.rewardBasedVideo.OnAdRewarded -= OnVideoCompleted;
         CG_MediationHandler.Instance.rewardBasedVideo.OnAdClosed -= OnVideoClosed;
+        CG_MediationHandler.Instance.rewardBasedVideo.OnAdFailedToLoad -= OnVideoFailed;
         print("VideAdhandler: -OnVideoCompleted");
         
     }
@@ -72,7 +77,7 @@ public class VideoAdHandlerExample : MonoBehaviour
     }
 
 
-    private static void OnVideoFailed(string name)
+    private static void OnVideoFailed(object sender, EventArgs args)
     {
         if ( failedCallback != null )
         { 

@@ -28,7 +28,7 @@ public class J08_10CleaningTests : Scene
         cm.DragObjects = items; cm.DragEndObjs = ends; cm.DragHit = new[] { Obj("hitA", -4, 2), Obj("hitB", 4, 2) };
         cm.dragItemsSeperator = new[] { "2", "1" }; cm.dragCountText = text; cm.popup = Obj("popup");
         cm.StarParticle = Ps(1)[0]; cm.handArrow = Img("hand"); cm.cleanObjPanel = panel;
-        cm.CleanObjects = tools; cm.cleanIconBtn = icons; cm.CleanHit = new GameObject[6]; cm.CleanParticle = Ps(6);
+        cm.CleanObjects = tools; cm.cleanIconBtn = icons; cm.CleanHit = new GameObject[6]; cm.CleanParticle = icon ? new ParticleSystem[0] : Ps(6);
         cm.dust1 = dust1; cm.bubble = bubble; cm.water = water; cm.dust2 = dust2; cm.dust3 = dust3; cm.dummy = dummy;
         cm.loader = Obj("loader"); cm.bar = Obj("bar"); cm.soundStartIndex = 2; cm.cleaningOrder = order; cm.isIconClean = icon;
         Wire(cm.onCompleteDragItem, () => dragged = true);
@@ -41,13 +41,13 @@ public class J08_10CleaningTests : Scene
         Drop(items[2], 4);
         Assert.Equal(new[] { true, true, false }, Shown(items));
         Assert.Equal(new[] { false, false, true }, Shown(ends));
-        Assert.Equal("1/15", text.text);
+        Assert.Equal("1/3", text.text);
         Assert.Equal(settings.revealClip, LastSound);
         Drop(items[0], -4);
         Assert.False(dragged || tools[0].activeSelf);
         Drop(items[1], -4);
         Assert.True(dragged);
-        Assert.Equal("3/15", text.text);
+        Assert.Equal("3/3", text.text);
 
         var layerOf = new[] { dust1, bubble, water, water, dust3, dummy };
         foreach (char c in order)
@@ -67,6 +67,7 @@ public class J08_10CleaningTests : Scene
             for (int i = 0; i < 150 && tools[id].activeSelf; i++) cm.onDrag();
             cm.EndClean();
             Assert.False(tools[id].activeSelf);
+            Assert.Equal(.01f, cm.bar.transform.localScale.x); // the loop stops with the step
             Assert.Equal("125".Contains(c) ? 2 : 0, layerOf[id].getAlpha(), 1); // summed
             Assert.Equal(c == order[^1], cleaned);
         }
@@ -134,6 +135,28 @@ public class J08_10CleaningTests : Scene
         c.LevelFinished();
         Assert.True(c.nextBtn.activeSelf && c.moreBtn.activeSelf);
         Assert.Equal(settings.levelFinishClip, LastSound);
+    }
+
+    [Fact]
+    public void J09_CleanControl_WithoutParticles_StepEndsWhereItFinishes()
+    {
+        var tools = Imgs("", 2, 3, -1); // named by tool id; they rest within reach of the dust
+        var c = Obj("panel").AddComponent<CleanControl>();
+        c.isDefaultStart = true; c.cleaningOrder = "01"; c.cleanObjs = tools; c.isParticleOnTypes = new bool[2];
+        c.dust = Imgs("dust", 2, 3, 0, .01f); c.liquid = Imgs("foam", 2, 3, 5, 0);
+        c.loader = Obj("loader"); c.bar = Obj("bar"); c.hand = Img("hand");
+        Run(.1f);
+
+        c.BeginDrag(tools[0]);
+        Pointer(3, 0);
+        c.onDrag(); // the first piece ends the step while the second is still in reach
+        Assert.Equal(.01f, c.bar.transform.localScale.x);
+        Assert.Equal(.01f, c.dust[1].getAlpha());
+        c.EndDrag();
+        c.BeginDrag(tools[1]);
+        Pointer(-3, 0);
+        c.onDrag(); // away from the foam: the next step has not started
+        Assert.True(tools[1].activeSelf);
     }
 
     [Fact]
@@ -226,6 +249,7 @@ public class J08_10CleaningTests : Scene
         t0.BeginDrag();
         for (int i = 0; i < 60; i++) t0.onDrag();
         Assert.Equal(1, done);
+        Assert.Equal(.01f, t0.bar.transform.localScale.x);
         Assert.False(t0.gameObject.activeSelf);
         Assert.Equal(2, t0.dust.getAlpha(), 1);
 

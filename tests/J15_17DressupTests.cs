@@ -105,6 +105,8 @@ public class J15_17DressupTests : Scene
             m.PlayVideoAds();
             Assert.False(pops[0].activeSelf || reward.activeSelf);
             Assert.True(Blocks(slots[1]) && ps[1].isPlaying);
+            m.UnlockReward(reward); // that ad is used up, and no new one has loaded
+            Assert.True(pops[1].activeSelf && !pops[0].activeSelf);
 
             m.ShowPanel3Props(-1);
             Assert.Equal("3", slots[0].name);
@@ -112,7 +114,7 @@ public class J15_17DressupTests : Scene
             Assert.True(up.activeSelf && !down.activeSelf);
 
             m.ShowPanel3Props(1);
-            Assert.False(done.activeSelf);
+            Assert.False(done.activeSelf || down.activeSelf); // part 1 has one group
             Drop(m, slots[1], parts[1]);
             Assert.Same(sprs[6], parts[1].GetSprite());
             Assert.True(done.activeSelf);
@@ -250,6 +252,7 @@ public class J15_17DressupTests : Scene
         Run(.1f);
         var old = fill.GetSprite();
         m.ShowPanel3Props(0);
+        Assert.False(down.activeSelf || up.activeSelf); // one group
         Drop(m, slots[3], -5, -5);
         Assert.False(fill.activeSelf);
         Drop(m, slots[3], parts[0]);
@@ -284,6 +287,28 @@ public class J15_17DressupTests : Scene
         Assert.True(Blocks(slots[1]));
         Assert.False(reward.activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("HouseDecor10"));
+    }
+
+    [Fact]
+    public void J16_DressupManagerjijo5_HouseDecorCarriesTheOverlaySprite()
+    {
+        var saved = CommonManager.dress;
+        CommonManager.dress = new Sprite[8];
+        try
+        {
+            var fill = Off("fillD");
+            fill.AddComponent<Animator>();
+            var m = Add<DressupManagerjijo5>(Obj("decor"), d =>
+            {
+                Build(d, 4, 4); d.levelMode = "HouseDecor"; d.ModelPartsD = new[] { fill }; d.isSpriteSetMode = true;
+            });
+            Run(.1f);
+            m.ShowPanel3Props(0);
+            Drop(m, slots[2], parts[0]);
+            Assert.Same(sprs[2], fill.GetSprite());
+            Assert.Same(sprs[2], CommonManager.dress[0]);
+        }
+        finally { CommonManager.dress = saved; }
     }
 
     [Fact]

@@ -65,6 +65,7 @@ public class J18_21LevelTests : Scene
         Run(2.1f);
         Assert.Equal(0f, table[0].transform.localScale.x);
         Assert.Equal(1f, table[5].transform.localScale.x);
+        Assert.True(Drag(table[3])); // the next set asks for its first item
 
         m.hideObjAndShowPanel();
         m.selectWhisk(1);

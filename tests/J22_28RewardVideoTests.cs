@@ -69,7 +69,10 @@ public class J22_28RewardVideoTests : Scene
         Assert.False(Drag(r.rewardObjs[0]) || Drag(r.rewardObjs[2]));
         Assert.Equal("010", PlayerPrefs.GetString("cars"));
 
-        // A second reward through the resubscribed handlers unlocks item 2 once.
+        // No video until the next one loads; then a second reward through the resubscribed
+        // handlers unlocks item 2 once.
+        r.rewardAdClick(r.rewardBtns[2]);
+        Assert.True(r.adPop2.activeSelf && !r.adPop1.activeSelf);
         Engine.Frame();
         r.rewardAdClick(r.rewardBtns[2]);
         r.closeAndPlayAd();
@@ -148,9 +151,11 @@ public class J22_28RewardVideoTests : Scene
     [Fact]
     public void J24_VideoAdHandlerExample_RewardRunsCallbackOnce()
     {
-        var h = Handler();
-        int n = 0;
+        int n = 0, failed = 0;
         Action cb = () => n++;
+        CG_MediationHandler.Instance = null;
+        VideoAdHandlerExample.ShowRewardVideo(cb); // no mediation handler yet: nothing happens
+        var h = Handler();
         // None loaded: a request is made and cb dropped.
         Assert.False(VideoAdHandlerExample.IsRewardedVideoAvailable());
         VideoAdHandlerExample.ShowRewardVideo(cb);
@@ -167,6 +172,13 @@ public class J22_28RewardVideoTests : Scene
         Engine.Frame();
         h.ShowRewardBasedVideo();
         Assert.Equal(1, n);
+
+        // A show with none loaded: the caller's failure action runs when the load fails.
+        h.noFill = true;
+        VideoAdHandlerExample.ShowRewardVideo(cb, () => failed++);
+        h.RequestRewardBasedVideo();
+        Engine.Frame();
+        Assert.Equal(1, failed);
     }
 
     [Fact]
