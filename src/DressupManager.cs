@@ -245,6 +245,14 @@ public class DressupManager : MonoBehaviour
     {
         if (partID >= 0)
         {
+            // FillUpdate and HideDummy read curPartID, so a fill still running on the part being
+            // left is finished first.
+            if (modelPartsDummy.Length > 0 && modelPartsDummy[curPartID] != null && modelPartsDummy[curPartID].activeSelf)
+            {
+                iTween.Stop(modelParts[curPartID]);
+                FillUpdate(1);
+                HideDummy();
+            }
             curP3GID = 0;
             curPartID = partID;
         }

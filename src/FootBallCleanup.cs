@@ -219,9 +219,9 @@ public class FootBallCleanup: MonoBehaviour
                 settingsMngr.DropSnd();
                 settingsMngr.PlayParticleSnd(9);
                 HammerAnimArr[i].SetActive(true);
+                NetCount++;
                 // The sprite swap waits one second so the hammer animation plays first.
                 StartCoroutine(StopAnim(i));
-                NetCount++;
                 if(NetCount == 3)
                 {
                     PropArr[2].SetActive(false);
@@ -235,11 +235,12 @@ public class FootBallCleanup: MonoBehaviour
 
     IEnumerator StopAnim(int n)
     {
+        int hits = NetCount;
         yield return new WaitForSeconds(1f);
         HammerAnimArr[n].SetActive(false);
         NetParts[n].GetComponent<Image>().sprite = NetSpr[n];
         settingsMngr.StopSounds();
-        if(NetCount == 3)
+        if(hits == 3)
         {
             PropArr[3].moveTo(DustBinEndpos, InnerPos, 1f,this.gameObject,"OnComplete2", 3);
         }

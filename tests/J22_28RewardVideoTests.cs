@@ -139,7 +139,7 @@ public class J22_28RewardVideoTests : Scene
         go.SetActive(true);
         log = "";
         Engine.Frame();
-        Assert.Equal("NN", log); // one failed load, heard by both failure handlers
+        Assert.Equal("N", log); // one failed load reports not ready once
         h.noFill = false;
         h.RequestRewardBasedVideo();
         Engine.Frame();
