@@ -37,7 +37,7 @@ public class SimpleDragManager : MonoBehaviour {
         isGroup3ObjPlaced = new bool[group3EndObjs.Length];
         if (dragObjsParent != null) {
             dragObjsCount = dragObjsParent.transform.childCount;
-            dragObjs = new GameObject[(dragObjsCount)];
+            dragObjs = new GameObject[dragObjsCount];
             ExtensionMethods.getObjectsFromGroup(dragObjs, dragObjsParent);
         }
         if (isDefaultStart) {
@@ -52,17 +52,17 @@ public class SimpleDragManager : MonoBehaviour {
      /// Needs at least one drag object and one group 0 target, or the indexing throws.
      /// </summary>
      void DoHandAnim() {
-        ExtensionMethods.arrowhandAnim(hand, dragObjs[0], group0EndObjs[0], 1);
+        hand.arrowhandAnim(dragObjs[0], group0EndObjs[0], 1);
     }
 
     public void StartDrag() {
         gameObject.SetActive(true);
-        ExtensionMethods.VisibleObj(gameObject, true);
+        gameObject.VisibleObj(true);
         if (isMoveStart) {
             moveObj.SetActive(true);
             // Needs at least two move positions. StartDrag1 is called back by name when the move
             // ends, so renaming it breaks the chain.
-            ExtensionMethods.moveToEffect(moveObj, movePoses[0], movePoses[1], iTween.EaseType.easeOutBounce, 1f, gameObject, "StartDrag1");
+            moveObj.moveToEffect(movePoses[0], movePoses[1], iTween.EaseType.easeOutBounce, 1f, gameObject, "StartDrag1");
         } else {
             StartDrag1();
         }
@@ -71,7 +71,7 @@ public class SimpleDragManager : MonoBehaviour {
         DoHandAnim();
 
         for (int i = 0; i < dragObjsCount; i++) {
-            ExtensionMethods.VisibleObj(dragObjs[i], true);
+            dragObjs[i].VisibleObj(true);
             dragObjs[i].SetActive(true);
         }
         for (int i = 0; i < endObjs.Length; i++) {
@@ -92,14 +92,14 @@ public class SimpleDragManager : MonoBehaviour {
     }
 
     public void BeginDrag(GameObject obj) {
-        ExtensionMethods.HideHand(hand);
+        hand.HideHand();
         curObj = obj;
         // The original is hidden but stays in place, and runObj is a proxy that follows the
         // pointer. A miss restores the alpha.
         curObj.setAlpha(0);
-        curSpr = ExtensionMethods.GetSprite(obj);
+        curSpr = obj.GetSprite();
         // If the name check fails, curId keeps its value from the previous drag.
-        if (ExtensionMethods.NameCheck(curObj)) {
+        if (curObj.NameCheck()) {
             curId = int.Parse(obj.name);
         }
         startPos = obj.transform.position;
@@ -109,7 +109,7 @@ public class SimpleDragManager : MonoBehaviour {
         runObj.SetActive(true);
     }
     public void BeginDragGroup(GameObject obj) {
-        ExtensionMethods.HideHand(hand);
+        hand.HideHand();
         curObj = obj;
         curObj.setAlpha(0);
         curSpr = obj.GetSprite();
@@ -154,7 +154,7 @@ public class SimpleDragManager : MonoBehaviour {
     }
 
     public void BeginDragObj(GameObject obj) {
-        ExtensionMethods.HideHand(hand);
+        hand.HideHand();
         curObj = obj;
         // This mode moves the real object rather than a proxy. EndDragModelObj returns it to
         // startPos and its parent on a miss.
@@ -309,11 +309,11 @@ public class SimpleDragManager : MonoBehaviour {
 
     void EndLevelActivity() {
         if (isEndHide) {
-            ExtensionMethods.VisibleObj(gameObject, false);
+            gameObject.VisibleObj(false);
         }
         if (isMoveEnd) {
             // Plays the opening move in reverse, then DoInvoke is called by name.
-            ExtensionMethods.moveToEffect(moveObj, movePoses[1], movePoses[0], iTween.EaseType.easeOutBounce, 1f, gameObject, "DoInvoke");
+            moveObj.moveToEffect(movePoses[1], movePoses[0], iTween.EaseType.easeOutBounce, 1f, gameObject, "DoInvoke");
         } else {
             DoInvoke();
         }

@@ -39,16 +39,16 @@ public class SimpleDressup : MonoBehaviour {
     public void StartPanel() {
         panel.SetActive(true);
         panel.popUp(0, 1, .7f);
-        ExtensionMethods.arrowhandAnim(hand, panel, part, 1);
+        hand.arrowhandAnim(panel, part, 1);
     }
 
     public void BeginDrag(GameObject obj) {
         print("Begin");
-        ExtensionMethods.HideHand(hand);
+        hand.HideHand();
         curObj = obj;
         curObj.setAlpha(0);
-        curSpr = ExtensionMethods.GetSprite(obj);
-        if (ExtensionMethods.NameCheck(curObj)) {
+        curSpr = obj.GetSprite();
+        if (curObj.NameCheck()) {
             curId = int.Parse(obj.name);
         }
         startPos = obj.transform.position;
