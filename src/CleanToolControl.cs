@@ -111,7 +111,7 @@ public class CleanToolControl : MonoBehaviour
     {
         if (isCleanStart)
         {
-            var mousePosition = curObj.getMousePosition();
+            curObj.getMousePosition();
             if (cleanId == 0)
             {
                 for (int i = 0; i < dust.Length && isCleanStart; i++)
@@ -224,7 +224,7 @@ public class CleanToolControl : MonoBehaviour
     }
     public void onDragShamp()
     {
-        var mousePosition = curObj.getMousePosition();
+        curObj.getMousePosition();
     }
     public void EndDrag()
     {

@@ -69,7 +69,7 @@ public class CleaningManager : MonoBehaviour
         // Each dragItemsSeperator entry is a group size, and one group is read per DragHit.
         for (int i = 0; i < tempArr.Length; i++)
         {
-            tempArr[i] = int.Parse(dragItemsSeperator[i].ToString());
+            tempArr[i] = int.Parse(dragItemsSeperator[i]);
         }
 
         // Objects are split into groups in order and renamed "DragObjects-group-index". With sizes

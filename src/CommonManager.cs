@@ -52,7 +52,7 @@ public class CommonManager : MonoBehaviour
     public static GameObject CreateGameObject(GameObject obj, Sprite spr, Vector3 pos, Transform parentObj, int itemID = 0, float ratio = 100f, int groupID = 0)
     {
         GameObject go;
-        go = Instantiate(obj, pos, Quaternion.identity) as GameObject;
+        go = Instantiate(obj, pos, Quaternion.identity);
         go.transform.parent = parentObj;
         go.transform.localScale = obj.GetScale();
         ObjManager objMgr = go.GetComponent<ObjManager>();
@@ -68,7 +68,7 @@ public class CommonManager : MonoBehaviour
     public static GameObject CreateGameObject(GameObject obj, Sprite spr, Vector3 pos, Transform parentObj, float ratio = 100f)
     {
         GameObject go;
-        go = Instantiate(obj, pos, Quaternion.identity) as GameObject;
+        go = Instantiate(obj, pos, Quaternion.identity);
         go.transform.parent = parentObj;
         go.transform.localScale = obj.GetScale();
         go.SetActive(true);
@@ -77,7 +77,7 @@ public class CommonManager : MonoBehaviour
     public static GameObject CreateGameObject(GameObject obj, Vector3 pos, Transform parentObj, float ratio = 100f)
     {
         GameObject go;
-        go = Instantiate(obj, pos, Quaternion.identity) as GameObject;
+        go = Instantiate(obj, pos, Quaternion.identity);
         go.transform.parent = parentObj;
         go.transform.localScale = obj.GetScale();
         go.SetActive(true);
@@ -170,7 +170,7 @@ public class CommonManager : MonoBehaviour
         // The width is forced to 130 and the height follows the sprite's aspect ratio, floored. A
         // 260 x 195 sprite becomes 130 x 97.
         t_width = 130f;
-        t_height = (float)t_width / aspRatio;
+        t_height = t_width / aspRatio;
         t_height = Mathf.Floor(t_height);
         obj.GetComponent<RectTransform>().sizeDelta = new Vector2(t_width, t_height);
         return obj;
@@ -185,7 +185,7 @@ public class CommonManager : MonoBehaviour
         // This shrinks the width by 1 pixel and keeps the aspect ratio, so 130 x 97 becomes 129 x
         // 96.
         t_width = t_width - 1;
-        t_height = (float)t_width / aspRatio;
+        t_height = t_width / aspRatio;
         t_height = Mathf.Floor(t_height);
         obj.GetComponent<RectTransform>().sizeDelta = new Vector2(t_width, t_height);
         return obj;

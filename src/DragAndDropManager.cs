@@ -73,7 +73,7 @@ public class DragAndDropManager : MonoBehaviour
         tempArr = new int[ItemSeparator.Length];
         for (int i = 0; i < tempArr.Length; i++)
         {
-            tempArr[i] = int.Parse(ItemSeparator[i].ToString());
+            tempArr[i] = int.Parse(ItemSeparator[i]);
         }
         for (int j = 0; j < DragObjects.Length; j++)
         {
@@ -166,7 +166,7 @@ public class DragAndDropManager : MonoBehaviour
         {
             if (DragObjects.Length > 0)
             {
-                var mousePosition = curObj.getMousePosition();
+                curObj.getMousePosition();
             }
         }
     }

@@ -430,9 +430,9 @@ public class DressupManager : MonoBehaviour
                             // needs at least as many children as locked items shown at once.
                             GameObject curRewardBtn = rewardBtns[rewardBtnCount];
                             if(isScrollAvailable)
-                                curRewardBtn.transform.transform.SetParent(panel3Content.transform);
+                                curRewardBtn.transform.SetParent(panel3Content.transform);
                                 else
-                             curRewardBtn.transform.transform.SetParent(Panel3PropsParent.transform);
+                             curRewardBtn.transform.SetParent(Panel3PropsParent.transform);
                             curRewardBtn.name = "Reward"+objMngr.myID;
                             curRewardBtn.GetComponent<ObjManager>().myID = objMngr.myID;
                             curRewardBtn.GetComponent<ObjManager>().myParts[0] = objMngr.btn;
@@ -653,7 +653,7 @@ public class DressupManager : MonoBehaviour
             {
                 if (dist < runObjHitVal)
                 {
-                    CommonManager.CreateGameObject(extra, curObj.GetSprite(), (curObj.transform.position), modelParts[curPartID].transform,50);
+                    CommonManager.CreateGameObject(extra, curObj.GetSprite(), curObj.transform.position, modelParts[curPartID].transform,50);
                     PlayReveal(curObj);
                     LevelDoneCheck();
                 }

@@ -307,7 +307,7 @@ public class DressupManagerjijo5 : MonoBehaviour
             curItemCount = panel3PropsImg.Length;
             // In scroll mode each part owns a block of p3ContentPropsCount sprites. With 12
             // buttons, part 2 starts at sprite 24.
-            spriteID = curPartID * (p3ContentPropsCount);
+            spriteID = curPartID * p3ContentPropsCount;
         }
         else {
             // Each character of p3Groups[curPartID] is one group's item count, so a group holds at
@@ -320,7 +320,7 @@ public class DressupManagerjijo5 : MonoBehaviour
             }
             // Offset of the group is the sum of the earlier groups. For "4321" and group 2: 4+3 =
             // 7. With part 1 and panel3PropsCount 10 this gives sprite 17.
-            spriteID = curPartID * (panel3PropsCount) + partIndex;
+            spriteID = curPartID * panel3PropsCount + partIndex;
 
         }
 

@@ -121,7 +121,7 @@ public class DustbinCleanup : MonoBehaviour {
 		tempArr = new int[ItemSeparator.Length];
 		for (int i = 0; i < tempArr.Length; i++) {
 			// Every separator entry must parse as an integer, or int.Parse throws here.
-			tempArr[i] = int.Parse(("" + ItemSeparator[i]));
+			tempArr[i] = int.Parse(ItemSeparator[i]);
 		}
 		// Objects are named "DragObjects-step-index". prevStep is the sum of earlier step sizes.
 		// With {2,3}, objects 0 and 1 get step 0, and objects 2 to 4 get step 1.

@@ -29,7 +29,7 @@ public class FootBallCleanup: MonoBehaviour
         // items.
         txt.text = CounterVal + " / 23";
         // The first hint starts from item 22, so DragObj needs at least 23 entries.
-        HandAnim.arrowhandAnim(DragObj[22].gameObject, Hit, 2f);
+        HandAnim.arrowhandAnim(DragObj[22], Hit, 2f);
         settingsMngr = GameObject.Find("SettingPanel").GetComponent<SettingsManager>();
 
     }
@@ -92,7 +92,7 @@ public class FootBallCleanup: MonoBehaviour
 
     void OnComplete1(int n)
     {
-        HandAnim.arrowhandAnim(PropArr[n].gameObject, n == 0 ? DustObj : GrassObj, 2f);
+        HandAnim.arrowhandAnim(PropArr[n], n == 0 ? DustObj : GrassObj, 2f);
     }
 
     public void DustCleanDrag()
@@ -102,7 +102,7 @@ public class FootBallCleanup: MonoBehaviour
         currObj.getMousePosition();
         // Child 0 is the tool's tip, so the distance is measured from it, not from the tool's
         // pivot.
-        float distance = Vector2.Distance(currObj.transform.GetChild(0).transform.position, DustObj.transform.position);
+        float distance = Vector2.Distance(currObj.transform.GetChild(0).position, DustObj.transform.position);
         if (distance < 4)
         {
             // Each drag event within 4 units fades the dust by 0.005 and grows the loader bar by
@@ -155,7 +155,7 @@ public class FootBallCleanup: MonoBehaviour
     {
         HandAnim.HideHand();
         currObj.getMousePosition();
-        float distance = Vector2.Distance(currObj.transform.GetChild(0).transform.position, GrassObj.transform.position);
+        float distance = Vector2.Distance(currObj.transform.GetChild(0).position, GrassObj.transform.position);
         if (distance < 4)
         {
             GrassObj.setAlpha(GrassObj.getAlpha() - 0.005f);
@@ -248,7 +248,7 @@ public class FootBallCleanup: MonoBehaviour
 
     void OnComplete2(int n)
     {
-        HandAnim.arrowhandAnim(PropArr[n].gameObject, NetObj, 2f);
+        HandAnim.arrowhandAnim(PropArr[n], NetObj, 2f);
     }
 
     public void SprayCleanDrag()

@@ -64,7 +64,7 @@ public class RewardManager : MonoBehaviour
                 {
                     // Reparenting to the item's parent puts the button in the item's space before
                     // BtnOffset shifts it.
-                    rewardBtns[i].transform.SetParent(rewardObjs[i].transform.parent.transform);
+                    rewardBtns[i].transform.SetParent(rewardObjs[i].transform.parent);
                     rewardBtns[i].SetPosition(rewardObjs[i]);
                     Vector3 pos = rewardBtns[i].GetPosition();
                     rewardBtns[i].SetPosition(pos.x + BtnOffset.x, pos.y + BtnOffset.y, pos.z);
