@@ -19,7 +19,7 @@ public class CleaningManager : MonoBehaviour
     private float scaleVal;
     public bool[] rub;
     public string[] dragItemsSeperator;
-    private int[] tempArr, tempArr2;
+    private int[] tempArr, cleanOrderAry;
     private int curStep, prevStep;
     public int showerMode;
     public int soundStartIndex;
@@ -284,14 +284,14 @@ public class CleaningManager : MonoBehaviour
 
         if (cleaningOrder.Length > 0)
         {
-            tempArr2 = new int[cleaningOrder.Length];
+            cleanOrderAry = new int[cleaningOrder.Length];
             for (int i = 0; i < cleaningOrder.Length; i++)
             {
-                tempArr2[i] = int.Parse(cleaningOrder[i].ToString());
+                cleanOrderAry[i] = int.Parse(cleaningOrder[i].ToString());
             }
             // rub is indexed by tool id, so it is sized to CleanObjects.
             rub = new bool[CleanObjects.Length];
-            curID = tempArr2[curBtn];
+            curID = cleanOrderAry[curBtn];
         }
 
         if (isIconClean)
@@ -305,7 +305,7 @@ public class CleaningManager : MonoBehaviour
         }
         else
         {
-            EnableObj(tempArr2[curBtn]);
+            EnableObj(cleanOrderAry[curBtn]);
             // curBtn always points one past the step just enabled. EnableBtn advances it too,
             // which is why checkCleaningEnd compares it to the length directly.
             curBtn++;
@@ -314,7 +314,7 @@ public class CleaningManager : MonoBehaviour
 
     void EnableBtn()
     {
-        int val = tempArr2[curBtn];
+        int val = cleanOrderAry[curBtn];
         for (int i = 0; i < cleanIconBtn.Length; i++)
         {
             cleanIconBtn[i].EnableDrag(false);
@@ -576,8 +576,8 @@ public class CleaningManager : MonoBehaviour
             }
             else
             {
-                print(tempArr2[curBtn]);
-                EnableObj(tempArr2[curBtn]);
+                print(cleanOrderAry[curBtn]);
+                EnableObj(cleanOrderAry[curBtn]);
                 curBtn++;
             }
         }

@@ -328,19 +328,19 @@ public class DressupManager : MonoBehaviour
         else
         {
             // Each character of p3Groups[curPartID] is a one-digit item count for one group, so a
-            // group holds at most nine items. For "453" and group 2, curItemCount is 3 and gpLval
-            // is 4+5=9.
+            // group holds at most nine items. For "453" and group 2, curItemCount is 3 and
+            // groupOffset is 4+5=9.
             curItemCount = int.Parse(p3Groups[curPartID][curP3GID].ToString());
 
-            int gpLval=0;
+            int groupOffset=0;
             for (int i = 0; i < curP3GID; i++)
             {
-                gpLval += int.Parse(p3Groups[curPartID][i].ToString());
+                groupOffset += int.Parse(p3Groups[curPartID][i].ToString());
             }
             // Items are numbered globally: part blocks are panel3PropsCount wide, plus the items
-            // of earlier groups. With panel3PropsCount 30, part 2 and gpLval 9, the first sprite
-            // is index 69.
-            startIndex = curPartID * panel3PropsCount + gpLval;
+            // of earlier groups. With panel3PropsCount 30, part 2 and groupOffset 9, the first
+            // sprite is index 69.
+            startIndex = curPartID * panel3PropsCount + groupOffset;
        
         }
         GameObject[] objs = new GameObject[curItemCount];
@@ -350,7 +350,7 @@ public class DressupManager : MonoBehaviour
         }
         // Starting at minus one gap leaves n heights plus n-1 gaps after the loop. Three items of
         // height 100 with gap 10 give -10+330=320.
-        float totVal = -propsGaps[curPartID];
+        float totalHeight = -propsGaps[curPartID];
         print("startIndex"+curItemCount);
         for (int i = 0; i < curItemCount; i++)
         {
@@ -373,7 +373,7 @@ public class DressupManager : MonoBehaviour
                 objMngr.btn.name = "" + (startIndex + i);
                 RectTransform rt = objMngr.GetComponent<RectTransform>();
 
-                totVal += rt.sizeDelta.y + propsGaps[curPartID];
+                totalHeight += rt.sizeDelta.y + propsGaps[curPartID];
 
                 objMngr.btn.SetActive(true);
             }
@@ -396,7 +396,7 @@ public class DressupManager : MonoBehaviour
                     // The first item's centre goes (total minus its height)/2 above the anchor so
                     // the column is centred. With 320 and 100 that is 110, and the next items land
                     // at 0 and -110.
-                    rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, rt.anchoredPosition.y + (totVal - rt.sizeDelta.y) / 2);
+                    rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, rt.anchoredPosition.y + (totalHeight - rt.sizeDelta.y) / 2);
                 }
                 else
                 {

@@ -313,14 +313,14 @@ public class DressupManagerjijo5 : MonoBehaviour
             // Each character of p3Groups[curPartID] is one group's item count, so a group holds at
             // most 9 items. A non-digit character makes int.Parse throw.
             curItemCount = int.Parse(p3Groups[curPartID][curP3GID].ToString());       // number of buttons retaled to current panel 3's Parts & Group
-            int partIndex = 0;
+            int groupOffset = 0;
 
             for (int i = 0; i < curP3GID; i++) {
-                partIndex += int.Parse(p3Groups[curPartID][i].ToString());
+                groupOffset += int.Parse(p3Groups[curPartID][i].ToString());
             }
             // Offset of the group is the sum of the earlier groups. For "4321" and group 2: 4+3 =
             // 7. With part 1 and panel3PropsCount 10 this gives sprite 17.
-            spriteID = curPartID * panel3PropsCount + partIndex;
+            spriteID = curPartID * panel3PropsCount + groupOffset;
 
         }
 
@@ -330,7 +330,7 @@ public class DressupManagerjijo5 : MonoBehaviour
         }
         // Starting at minus one gap, after n items this holds the sum of the heights plus n-1
         // gaps. Three items 100 high with gap 20 give -20 + 3*120 = 340.
-        float bottomMargin = -propsGaps [curPartID];
+        float totalHeight = -propsGaps [curPartID];
         for (int i = 0; i < curItemCount; i++) {
 
             if (panel3PropsSpr [spriteID + i] != null) {                           // Apply Sprites & ResetPositions
@@ -346,7 +346,7 @@ public class DressupManagerjijo5 : MonoBehaviour
                 objMngr.btn.name = (spriteID + i).ToString();
 
                 RectTransform rect = objMngr.GetComponent<RectTransform> ();
-                bottomMargin = bottomMargin + rect.sizeDelta.y + propsGaps [curPartID];                 // Adjusting Panle3 props position 
+                totalHeight = totalHeight + rect.sizeDelta.y + propsGaps [curPartID];                 // Adjusting Panle3 props position 
 
                 objMngr.btn.SetActive(true);
             }
@@ -362,16 +362,16 @@ public class DressupManagerjijo5 : MonoBehaviour
                     rt.anchoredPosition = Vector2.zero;
                     // Shifts the first item up by half of the column's spare height so the column
                     // is centred. With the numbers above that is (340-100)/2 = 120.
-                    rt.anchoredPosition = new Vector2 (rt.anchoredPosition.x, rt.anchoredPosition.y + (bottomMargin - rt.sizeDelta.y) / 2f);
+                    rt.anchoredPosition = new Vector2 (rt.anchoredPosition.x, rt.anchoredPosition.y + (totalHeight - rt.sizeDelta.y) / 2f);
                 }
                 else {
                     // Copying the previous item's position first makes the offset below relative
                     // to it.
                     panel3PropsImg [i].transform.position = panel3PropsImg [i - 1].transform.position;
-                    RectTransform rd = panel3PropsImg [i - 1].gameObject.GetComponent<RectTransform> ();
+                    RectTransform prevRT = panel3PropsImg [i - 1].gameObject.GetComponent<RectTransform> ();
                     // Each next item sits half of both heights plus one gap below the previous
                     // one: (100+100)/2 + 20 = 120. The items end up at 120, 0 and -120.
-                    rt.anchoredPosition = new Vector2 (rt.anchoredPosition.x, rt.anchoredPosition.y - ((rt.sizeDelta.y + rd.sizeDelta.y) / 2f) - propsGaps[curPartID]);
+                    rt.anchoredPosition = new Vector2 (rt.anchoredPosition.x, rt.anchoredPosition.y - ((rt.sizeDelta.y + prevRT.sizeDelta.y) / 2f) - propsGaps[curPartID]);
                 }
             }
         }
@@ -578,13 +578,13 @@ public class DressupManagerjijo5 : MonoBehaviour
             {
                 // Parts listed in dressPartIds get no sprite change. They still play effects and
                 // count as completed.
-                bool tester = false;
+                bool isDrPart = false;
                 for (int i = 0; i < dressPartIds.Length; i++) {
                     if (curPartID == dressPartIds [i]) {
-                        tester = true;
+                        isDrPart = true;
                     }
                 }
-                if (levelMode == "Dress" && !tester) {
+                if (levelMode == "Dress" && !isDrPart) {
                     if (curPartID == 0 || curPartID == 1)                                        // To prevent popUp effects for hats & upper cloth
                     {
                         modelParts [curPartID].SetSprite (modelPropsSpr [ID], 100f, true);
@@ -595,7 +595,7 @@ public class DressupManagerjijo5 : MonoBehaviour
                         modelParts [curPartID].SetSprite (modelPropsSpr [ID], 100f, true);
                     }
                 }
-                if ((levelMode == "HouseDecor" || levelMode == "HouseDecor1") && !tester) {
+                if ((levelMode == "HouseDecor" || levelMode == "HouseDecor1") && !isDrPart) {
                     if (curPartID == 0 || curPartID == 1 || curPartID == 2 || curPartID == 3) {            // To prevent popUp effects for roof, wall, door & window
                         print(curPartID);
                         // The old sprite stays on the base part. The new one goes on the
@@ -666,7 +666,7 @@ public class DressupManagerjijo5 : MonoBehaviour
                 if (isSpriteSetMode) {
 					// The sprite this drop applied: for roof, wall, door and window it is on the
 					// ModelPartsD overlay, and the base part keeps the old one.
-					CommonManager.dress [curPartID] = tester ? modelParts [curPartID].GetComponent <Image> ().sprite : modelPropsSpr [ID];
+					CommonManager.dress [curPartID] = isDrPart ? modelParts [curPartID].GetComponent <Image> ().sprite : modelPropsSpr [ID];
 				}
 				LevelDoneCheck ();
             }

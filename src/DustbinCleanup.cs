@@ -71,8 +71,8 @@ public class DustbinCleanup : MonoBehaviour {
 		// DragHit can be sized, and the second fills it in child order.
 		int count = 0;
 		for (int i = 0; i < transform.childCount; i++) {
-			string aa = transform.GetChild(i).gameObject.name;
-			if (aa == "Dustbin") {
+			string childName = transform.GetChild(i).gameObject.name;
+			if (childName == "Dustbin") {
 				count++;
 			}
 		}
@@ -80,23 +80,23 @@ public class DustbinCleanup : MonoBehaviour {
 		dustbinMovePoses = new GameObject[2];
 		int count2 = 0;
 		for (int i = 0; i < transform.childCount; i++) {
-			string aa = transform.GetChild(i).gameObject.name;
-			if (aa == "Dustbin") {
+			string childName = transform.GetChild(i).gameObject.name;
+			if (childName == "Dustbin") {
 				DragHit[count2] = transform.GetChild(i).gameObject;
 				count2++;
 			}
-			if (aa == "DustBinOutPos") {
+			if (childName == "DustBinOutPos") {
 				dustbinMovePoses[0] = transform.GetChild(i).gameObject;
 			}
-			if (aa == "DustBinInPos") {
+			if (childName == "DustBinInPos") {
 				dustbinMovePoses[1] = transform.GetChild(i).gameObject;
 			}
 		}
 		// The lid is looked up only under the first dustbin. If several children are named "Lid",
 		// the last one wins.
 		for (int i = 0; i < DragHit[0].Length(); i++) {
-			string aa = DragHit[0].transform.GetChild(i).gameObject.name;
-			if (aa == "Lid") {
+			string childName = DragHit[0].transform.GetChild(i).gameObject.name;
+			if (childName == "Lid") {
 				DustbinLid = DragHit[0].transform.GetChild(i).gameObject;
 			}
 		}
@@ -182,11 +182,11 @@ public class DustbinCleanup : MonoBehaviour {
 			}
 			if (DragObjects.Length > 0) {
 				curObj = obj;
-				// This relies on the names set in startSetup: k[1] is the step (target dustbin)
-				// and k[2] is the overall index (end object).
-				string[] k = obj.name.Split('-');
-				curDragID = int.Parse(k[1]);
-				CurEndID = int.Parse(k[2]);
+				// This relies on the names set in startSetup: str[1] is the step (target dustbin)
+				// and str[2] is the overall index (end object).
+				string[] str = obj.name.Split('-');
+				curDragID = int.Parse(str[1]);
+				CurEndID = int.Parse(str[2]);
 				Pos = curObj.GetPosition();
 				if (OuterParent != null) {
 					curObj.transform.SetParent(OuterParent.transform);

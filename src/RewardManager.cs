@@ -250,29 +250,29 @@ public class RewardManager : MonoBehaviour
         CG_MediationHandler.Instance.ShowRewardBasedVideo();
     }
 
-    private void RewardedVideoAdResultComplete(object n, EventArgs adTag)
+    private void RewardedVideoAdResultComplete(object sender, EventArgs adTag)
     {
         Debug.Log("RewardAd - RewardedVideoAdResultComplete - adTag " + adTag);
         onVideoComplete(adTag);
     }
 
-    private void RewardedVideoAdResultIncomplete(object n, EventArgs adTag)
+    private void RewardedVideoAdResultIncomplete(object sender, EventArgs adTag)
     {
         Debug.Log("RewardAd - RewardedVideoAdResultIncomplete - adTag " + adTag);
     }
 
-    private void RewardedVideoAdAvailable(object n, EventArgs adTag)
+    private void RewardedVideoAdAvailable(object sender, EventArgs adTag)
     {
         Debug.Log("RewardAd - RewardedVideoAdAvailable - adTag " + adTag);
         videoAvailable(adTag);
     }
 
-    private void RewardedVideoAdFetchFailed(object n, EventArgs adTag)
+    private void RewardedVideoAdFetchFailed(object sender, EventArgs adTag)
     {
         Debug.Log("RewardAd - RewardedVideoAdFetchFailed - adTag " + adTag);
     }
 
-    private void RewardedVideoAdShowFailed(object n, EventArgs adTag)
+    private void RewardedVideoAdShowFailed(object sender, EventArgs adTag)
     {
         Debug.Log("RewardAd - RewardedVideoAdShowFailed - adTag " + adTag);
     }

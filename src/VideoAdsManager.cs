@@ -74,31 +74,31 @@ public class VideoAdsManager : MonoBehaviour
         return false;
     }
 
-    void RewardedVideoAdResultComplete(object n , EventArgs adTag)
+    void RewardedVideoAdResultComplete(object sender, EventArgs adTag)
     {
         Debug.Log("RewardAd - RewardedVideoAdResultComplete - adTag " + adTag);
         OnComplete.Invoke();
     }
 
-    void RewardedVideoAdResultIncomplete(object n, EventArgs adTag)
+    void RewardedVideoAdResultIncomplete(object sender, EventArgs adTag)
     {
         Debug.Log("RewardAd - RewardedVideoAdResultIncomplete - adTag " + adTag);
         OnNotReady.Invoke();
     }
 
-    void RewardedVideoAdAvailable(object n, EventArgs adTag)
+    void RewardedVideoAdAvailable(object sender, EventArgs adTag)
     {
         Debug.Log("RewardAd - RewardedVideoAdAvailable - adTag " + adTag);
         OnAvailable.Invoke();
     }
 
-    void RewardedVideoAdFetchFailed(object n, EventArgs adTag)
+    void RewardedVideoAdFetchFailed(object sender, EventArgs adTag)
     {
         Debug.Log("RewardAd - RewardedVideoAdFetchFailed - adTag " + adTag);
         OnNotReady.Invoke();
     }
 
-    void RewardedVideoAdShowFailed(object n, EventArgs adTag)
+    void RewardedVideoAdShowFailed(object sender, EventArgs adTag)
     {
         Debug.Log("RewardAd - RewardedVideoAdShowFailed - adTag " + adTag);
         OnNotReady.Invoke();
