@@ -201,11 +201,11 @@ public class DustbinCleanup : MonoBehaviour {
 			if (DragObjects.Length > 0) {
 				curObj.getMousePosition();
 				if (CanLidAnimMode) {
-					float getLidDist = curObj.getDistance(DragHit[0]);
-					print(getLidDist);
+					float lidDist = curObj.getDistance(DragHit[0]);
+					print(lidDist);
 					// Uses the same 3-unit threshold as a drop, but always measured against the
 					// first dustbin.
-					if (getLidDist < 3) {
+					if (lidDist < 3) {
 						DustbinLid.RotateToZ(DustbinLid, -40f, 1f);
 					}
 					else {
